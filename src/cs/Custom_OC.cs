@@ -340,7 +340,7 @@ namespace CustomOC
                 if (strDeptName == null || strDeptName == "")
                     strQuery = "select DepartmentName from V_DEPARTMENT where ParentID=0";
                 else
-                    strQuery = "select DepartmentName from V_DEPARTMENT a inner join  V_DEPARTMENT b on a.ParentID=b.DepartmentID and  DepartmentName = '" + EscapeSql(strDeptName) + "' ";
+                    strQuery = "select a.DepartmentName from V_DEPARTMENT a inner join  V_DEPARTMENT b on a.ParentID=b.DepartmentID and  b.DepartmentName = '" + EscapeSql(strDeptName) + "' ";
 
 
                 int nTotalRows = objHelper.GetTotalRows(strQuery);
@@ -1290,6 +1290,7 @@ namespace CustomOC
                 if (bfound == true)
                 {
                     nID = Convert.ToInt32(objDataReader[0]);
+                    nUserId = nID;
                     strShortName = objDataReader.GetString(1);
                     strFN = objDataReader.GetString(2);
                     strLN = objDataReader.GetString(3);
