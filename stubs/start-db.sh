@@ -9,17 +9,17 @@ if ! command -v pg_lsclusters >/dev/null || [ -z "$(pg_lsclusters -h)" ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
-read -r version cluster port status _ < <(pg_lsclusters -h | head -n 1)
+read -r version cluster _ status _ < <(pg_lsclusters -h | head -n 1)
 [ "$status" = online ] || pg_ctlcluster "$version" "$cluster" start
 
-as_postgres() { runuser -u postgres -- psql -p "$port" -v ON_ERROR_STOP=1 -tAc "$1"; }
+as_postgres() { runuser -u postgres -- psql -v ON_ERROR_STOP=1 -tAc "$1"; }
 [ -n "$(as_postgres "SELECT 1 FROM pg_roles WHERE rolname = 'app_user'")" ] ||
     as_postgres "CREATE ROLE app_user LOGIN PASSWORD '<password>'"
 [ -n "$(as_postgres "SELECT 1 FROM pg_database WHERE datname = 'orcl'")" ] ||
     as_postgres "CREATE DATABASE orcl OWNER app_user"
 
 export PGPASSWORD='<password>'
-app_user() { psql -h localhost -p "$port" -U app_user -d orcl -v ON_ERROR_STOP=1 -q "$@"; }
+app_user() { psql -h localhost -U app_user -d orcl -v ON_ERROR_STOP=1 -q "$@"; }
 [ "$(app_user -tAc "SELECT to_regclass('v_department') IS NOT NULL")" = t ] ||
     app_user -f src/OracleCustomOC/CustomOC/schema.sql
-echo "PostgreSQL is up: database orcl, role app_user, port $port"
+echo "PostgreSQL is up: database orcl, role app_user"
