@@ -46,7 +46,6 @@ namespace System.Data.OleDb
 
         public int CommandTimeout
         {
-            get { return npgCommand.CommandTimeout; }
             set { npgCommand.CommandTimeout = value; }
         }
 
