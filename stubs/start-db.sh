@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Stand-in for CustomOC's Oracle database: installs and starts Debian's PostgreSQL, creates the role and the
-# database that Helper.cs's connection string names (User ID app_user, Data Source orcl) and loads the schema.
+# database that the README's CUSTOMOC_CONNECTION names (User ID app_user, Data Source orcl) and loads the schema.
 # Run as root; each step is skipped where it is done already, so it can run again.
 set -euo pipefail
 cd "$(dirname "$0")/.."

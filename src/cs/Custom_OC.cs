@@ -125,6 +125,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 varMembers = null;
                 varFullNames = null;
                 varJobFunctions = null;
@@ -183,6 +184,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 Departments = null;
                 DeptIDs = null;
             }
@@ -217,6 +219,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
                 bool bInit = objDataReader.Read();
@@ -228,6 +232,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strShortName;
@@ -257,6 +262,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return -1;
                 }
 
@@ -270,6 +277,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return 0;
             }
             return nDeptID;
@@ -324,6 +332,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return objMembers;
@@ -376,6 +385,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
 				return null;
             }
             return objDepts;
@@ -406,6 +416,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
 
@@ -419,6 +431,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strEmail;
@@ -469,6 +482,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return objMembers;
@@ -518,6 +532,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return objGroups;
@@ -546,6 +561,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
 
@@ -559,6 +576,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strDept;
@@ -587,6 +605,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
 
@@ -601,6 +621,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception =" + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strTitle;
@@ -629,6 +650,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
 
@@ -642,6 +665,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strUser;
@@ -689,6 +713,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strManager;
@@ -734,6 +759,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
 				return "";
             }
             return strSupervisor;
@@ -780,6 +806,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strDept;
@@ -807,6 +834,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return -1;
                 }
 
@@ -820,6 +849,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return 0;
             }
             return nUserID;
@@ -854,6 +884,8 @@ namespace CustomOC
                 if (objDataReader.HasRows == false)
                 {
                     objHelper.AppendTextToLog("--  Query did not return any Row");
+                    objDataReader.Close();
+                    objConn.Close();
                     return "";
                 }
 
@@ -873,6 +905,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
             return strFullName;
@@ -949,6 +982,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return oManagerIDs;
@@ -1023,6 +1057,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
 
@@ -1083,6 +1118,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return oDeptIDs;
@@ -1146,6 +1182,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return null;
             }
             return objMemberIDs;
@@ -1195,6 +1232,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return;
             }
         }
@@ -1242,6 +1280,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return;
             }
         }
@@ -1306,6 +1345,7 @@ namespace CustomOC
             catch (Exception ex)
             {
                 objHelper.AppendTextToLog("Method failed with Exception = " + ex.Message);
+                objHelper.CloseConnection();
                 return "";
             }
 

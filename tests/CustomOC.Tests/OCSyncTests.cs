@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
+using Npgsql;
 using UltimusCustomOC;
 using Xunit;
 
@@ -20,6 +21,25 @@ namespace CustomOC.Tests
             return Enumerable.Range(0, arrColumns[0].Length)
                 .Select(i => string.Join("|", arrColumns.Select(c => c.GetValue(i))))
                 .OrderBy(s => s, StringComparer.Ordinal).ToArray();
+        }
+
+        // Makes the calls five times. A connection that a call leaves open stays out of the pool, so the next
+        // call opens a new one and the connections on orcl grow; closed ones are reused.
+        private static void AssertConnectionsClosed(Action objCalls)
+        {
+            long nBefore = Connections();
+            for (int i = 0; i < 5; i++)
+                objCalls();
+            Assert.InRange(Connections() - nBefore, 0, 1);
+        }
+
+        private static long Connections()
+        {
+            using (NpgsqlConnection objConn = new NpgsqlConnection(OrgData.strConnection))
+            {
+                objConn.Open();
+                return (long)new NpgsqlCommand("SELECT count(*) FROM pg_stat_activity WHERE datname = 'orcl'", objConn).ExecuteScalar();
+            }
         }
 
         [Fact]
@@ -64,6 +84,7 @@ namespace CustomOC.Tests
             Assert.Equal(3, objOC.GetDepartmentID("Support"));
             Assert.Equal(-1, objOC.GetDepartmentID("Nowhere"));
             Assert.Equal("Field Sales", objOC.GetIDToDepartment(4));
+            AssertConnectionsClosed(() => { objOC.GetDepartmentID("Nowhere"); objOC.GetIDToDepartment(99); });
         }
 
         [Fact]
@@ -116,6 +137,19 @@ namespace CustomOC.Tests
             Assert.Equal("Carla Diaz", objOC.ShortNameToFullName("cdiaz"));
             Assert.Equal("pwu", objOC.FullNameToShortName("Paul Wu"));
             Assert.Equal("Prince", objOC.FullNameToShortName("Prince"));
+
+            // Misses, and pwu's NULL Email, which GetString can't read
+            Assert.Equal("", objOC.GetEmailAddress("pwu"));
+            AssertConnectionsClosed(() =>
+            {
+                objOC.GetUserID("nobody");
+                objOC.GetIDToUser(99);
+                objOC.GetIDToJobFunction(99);
+                objOC.GetEmailAddress("nobody");
+                objOC.GetEmailAddress("pwu");
+                objOC.ShortNameToFullName("nobody");
+                objOC.FullNameToShortName("No Body");
+            });
         }
 
         [Fact]

@@ -11,13 +11,13 @@ INSERT INTO V_DEPARTMENT VALUES (2, 'Sales', 1);
 INSERT INTO V_DEPARTMENT VALUES (3, 'Support', 1);
 INSERT INTO V_DEPARTMENT VALUES (4, 'Field Sales', 2);
 
--- mboss and jdoe supervise themselves: each is the manager of a department
+-- mboss and jdoe supervise themselves: each is the manager of a department; pwu has no email address
 INSERT INTO V_EMPLOYEE VALUES (10, 'mboss', 'Mary', 'Boss', 'Director', 'mary.boss@example.com', 10);
 INSERT INTO V_EMPLOYEE VALUES (11, 'jdoe', 'John', 'Doe', 'Sales Manager', 'john.doe@example.com', 11);
 INSERT INTO V_EMPLOYEE VALUES (12, 'cdiaz', 'Carla', 'Diaz', 'Account Manager', 'carla.diaz@example.com', 11);
 INSERT INTO V_EMPLOYEE VALUES (13, 'bkim', 'Bo', 'Kim', 'Sales Rep', 'bo.kim@example.com', 10);
 INSERT INTO V_EMPLOYEE VALUES (14, 'lnguyen', 'Lan', 'Nguyen', 'Support Engineer', 'lan.nguyen@example.com', 10);
-INSERT INTO V_EMPLOYEE VALUES (15, 'pwu', 'Paul', 'Wu', 'Field Rep', 'paul.wu@example.com', 13);
+INSERT INTO V_EMPLOYEE VALUES (15, 'pwu', 'Paul', 'Wu', 'Field Rep', NULL, 13);
 
 -- cdiaz is a member of two departments
 INSERT INTO V_EmpDepartments VALUES (10, 1);

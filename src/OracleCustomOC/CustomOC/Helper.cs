@@ -6,10 +6,12 @@ namespace CustomOC
 {
     public class Helper
     {
-        private const string strConnection = "Provider=MSDAORA.1;Data Source=orcl;Persist Security Info=True;User ID=app_user;Password=<password>;";
+        // The OLE DB connection string, with its login, is a setting of the machine, not of the code.
+        private static readonly string strConnection = Environment.GetEnvironmentVariable("CUSTOMOC_CONNECTION");
 
         private const string strLogFilePath = @"C:\CustomOCLog.log";
         private StreamWriter logWriter;
+        private OleDbConnection dbLastConnection;
 
 
 
@@ -26,6 +28,7 @@ namespace CustomOC
             try
             {
                 dbConnection = new OleDbConnection(strConnection);
+                dbLastConnection = dbConnection;
                 dbConnection.Open();
 
                 OleDbCommand objCmd = new OleDbCommand(strQuery, dbConnection);
@@ -43,6 +46,13 @@ namespace CustomOC
             strError = "";
 
             return rsData;
+        }
+
+        // Closes the connection of the last RunQuery, and its reader, when a caller fails before closing them.
+        public void CloseConnection()
+        {
+            if (dbLastConnection != null)
+                dbLastConnection.Close();
         }
 
         public int GetTotalRows(string strQuery)
