@@ -680,9 +680,9 @@ namespace CustomOC
 
             try
             {
-                string iDept = Convert.ToString(GetDepartmentID(GetUserDepartment(strUserName)));
+                string strDeptID = Convert.ToString(GetDepartmentID(GetUserDepartment(strUserName)));
                 strQuery = "select ShortName from V_EMPLOYEE where (SupervisorID=EmployeeID) AND (EmployeeID IN (select EmployeeID from V_EmpDepartments where " +
-                           "DepartmentID=" + iDept + "))";
+                           "DepartmentID=" + strDeptID + "))";
 
 
                 int nTotalRows = objHelper.GetTotalRows(strQuery);
