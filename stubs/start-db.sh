@@ -9,8 +9,9 @@ if ! command -v pg_lsclusters >/dev/null || [ -z "$(pg_lsclusters -h)" ]; then
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y postgresql
 fi
-read -r version cluster _ status _ < <(pg_lsclusters -h | head -n 1)
-[ "$status" = online ] || pg_ctlcluster "$version" "$cluster" start
+read -r version cluster port status _ < <(pg_lsclusters -h | head -n 1)
+# A server that was killed leaves its socket lock behind, and a new process may hold the pid it names.
+[ "$status" = online ] || { rm -f "/var/run/postgresql/.s.PGSQL.$port.lock"; pg_ctlcluster "$version" "$cluster" start; }
 
 as_postgres() { runuser -u postgres -- psql -v ON_ERROR_STOP=1 -tAc "$1"; }
 [ -n "$(as_postgres "SELECT 1 FROM pg_roles WHERE rolname = 'app_user'")" ] ||
